@@ -1,0 +1,11 @@
+namespace Agilent.TMFramework.InternalUtils
+{
+    public enum SessionDriverType 
+    {
+        DirectIO,
+        IviC,
+        IviCom,
+        Vxipnp,
+        Unknown
+    }
+}
