@@ -211,6 +211,9 @@ namespace Agilent.TMFramework.InternalUtils
                 else 
                 {
                     driverDlls = m_driverDlls = Directory.GetFiles(VxipnpDriverBinDir);
+                    // In name order, as Windows lists them, so the driver's own DLL comes before
+                    // wrappers named after it; other file systems list in no set order.
+                    Array.Sort(driverDlls, StringComparer.OrdinalIgnoreCase);
                 }
 
                 string s1;
