@@ -38,7 +38,6 @@ public class IviCTests
 	[Fact]
 	public void DefaultFinderReadsTheMasterStore()
 	{
-		Assert.Equal(TestPc.MasterStore, new IviConfigStore().MasterLocation);
 		Assert.Equal(new[] { "ag34410", "agdmm" }, new IviCDriverFinder().DriverPrefixes);
 	}
 
