@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using Agilent.TMFramework.InternalUtils;
 using Ivi.ConfigServer.Interop;
 using Xunit;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Agilent.TMFramework.InternalUtils;
-using Ivi.ConfigServer.Interop;
 using Xunit;
 
 public class IviCTests
@@ -14,17 +13,10 @@ public class IviCTests
 		TestPc.SetUp();
 	}
 
-	private static IviConfigStore Store()
-	{
-		IviConfigStore store = new IviConfigStore();
-		store.Deserialize(TestPc.MasterStore);
-		return store;
-	}
-
 	[Fact]
 	public void FindsDriversAndTheirFilesInAStoreHandedIn()
 	{
-		IviCDriverFinder finder = new IviCDriverFinder(Store());
+		IviCDriverFinder finder = new IviCDriverFinder(TestPc.Store());
 
 		Assert.Equal(new[] { "ag34410", "agdmm" }, finder.DriverPrefixes);
 		Assert.Equal("agdmm", finder.IviCDriverPrefixForInstrument("Agilent 34401A"));
@@ -44,7 +36,7 @@ public class IviCTests
 	[Fact]
 	public void ModuleWithAnExistingModulePathOrMissingFilesIsNotIviC()
 	{
-		IviCDriverFinder finder = new IviCDriverFinder(Store());
+		IviCDriverFinder finder = new IviCDriverFinder(TestPc.Store());
 
 		Assert.Null(finder.GetIviSoftwareModule("agcom"));
 		Assert.Null(finder.GetIviSoftwareModule("nofiles"));
@@ -56,7 +48,7 @@ public class IviCTests
 	[Fact]
 	public void SupportedModelSuffixComesBeforePartialPrefixMatch()
 	{
-		IviCDriverFinder finder = new IviCDriverFinder(Store());
+		IviCDriverFinder finder = new IviCDriverFinder(TestPc.Store());
 
 		// ag34410 holds "34410" in its prefix but lists no models; agdmm lists 34410A.
 		Assert.Equal("agdmm", finder.IviCDriverPrefixForInstrument("34410A"));

@@ -8,9 +8,7 @@ public class IviComTests
 	[Fact]
 	public void ModulesWithoutProgIdAreNoIviComDrivers()
 	{
-		TestPc.SetUp();
-		IviConfigStore store = new IviConfigStore();
-		store.Deserialize(TestPc.MasterStore);
+		IviConfigStore store = TestPc.Store();
 		IviComDriverFinder finder = new IviComDriverFinder(store);
 
 		Assert.Empty(finder.DriverPrefixes);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Agilent.TMFramework.InternalUtils;
+using Ivi.ConfigServer.Interop;
 using Microsoft.Win32;
 using Xunit;
 
@@ -62,6 +63,14 @@ public static class TestPc
 	/// <summary>Runs the static constructor above before a test reads the registry.</summary>
 	public static void SetUp()
 	{
+	}
+
+	/// <summary>The tests' master store, read afresh.</summary>
+	public static IviConfigStore Store()
+	{
+		IviConfigStore store = new IviConfigStore();
+		store.Deserialize(MasterStore);
+		return store;
 	}
 
 	public static void SetValue(string key, string name, string value)
