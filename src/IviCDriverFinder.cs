@@ -333,6 +333,7 @@ namespace Agilent.TMFramework.InternalUtils
 				// A missing value returns null from GetValue, which is mapped to an empty string
 				// so callers can test Length.
 				ret_val = (string)key.GetValue(s_ivicPathRegKeyName);
+				key.Close();
 				if (ret_val == null) 
 				{
 					return string.Empty;

@@ -302,7 +302,7 @@ namespace Agilent.TMFramework.InternalUtils
                 if (IsSoftwareModuleIviCom(swModule, ref comServerPath))
                 {
                     IviComDriverInfo driverInfo = new IviComDriverInfo(swModule.Prefix, swModule.ProgID, comServerPath, swModule.SupportedInstrumentModels);
-                    m_iviComDrivers.Add(swModule.Name, driverInfo);
+                    m_iviComDrivers.Add(swModule.Prefix, driverInfo);
                 }
             }
         }
@@ -398,7 +398,7 @@ namespace Agilent.TMFramework.InternalUtils
             return false;
         }
 
-        [DllImport("oleaut32.dll", EntryPoint = "LoadTypeLibEx", CharSet = CharSet.Unicode, PreserveSig = false)]
+        [DllImport("oleaut32.dll", EntryPoint = "LoadTypeLibEx", CharSet = CharSet.Unicode)]
         private static extern int LoadTypeLibEx(string szFile, int regkind, ref UCOMITypeLib ptlib);
         
 

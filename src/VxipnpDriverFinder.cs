@@ -119,7 +119,7 @@ namespace Agilent.TMFramework.InternalUtils
         /// <param name="strict"><i>true</i> for the driver model names to be exact model names to be found. <i>false</i> for non-exact matches allowed.</param>
         public string VxipnpDriverPath(string instrName, bool strict)
         {
-            string driverName = DriverFinderUtils.PrefixForModelInfo(m_vxiPnpDriverList, instrName, strict);
+            string driverName = DriverFinderUtils.PrefixForModelInfo(VxipnpDriverNames, instrName, strict);
             if (driverName.Length == 0)
             {
                 driverName = Path.Combine(VxipnpDriverBaseDir, instrName);
@@ -156,7 +156,7 @@ namespace Agilent.TMFramework.InternalUtils
         /// <param name="instrName">The name of the instrument.</param>
         /// <returns>The name of the first driver whose instrument name list contains the the instrument model name.</returns>
         public string VxipnpDriverName(string instrName) {
-            return DriverFinderUtils.PrefixForModelInfo(m_vxiPnpDriverList, instrName, true);
+            return DriverFinderUtils.PrefixForModelInfo(VxipnpDriverNames, instrName, true);
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Agilent.TMFramework.InternalUtils
         /// <returns>The name of the first driver whose name matches the instrument model name.</returns>
         public string VxipnpDriverForInstrument(string instrName)
         {
-            return DriverFinderUtils.PrefixForModelInfo(m_vxiPnpDriverList, instrName, false);
+            return DriverFinderUtils.PrefixForModelInfo(VxipnpDriverNames, instrName, false);
         }
 
         /// <summary>
@@ -176,7 +176,7 @@ namespace Agilent.TMFramework.InternalUtils
         /// <param name="strict"><i>true</i> if exact match is required for the driver test to return true. <i>false</i> otherwise.</param>
         /// <returns>The name of the first the driver whose instrument name list contains the the instrument model name.</returns>
         public string VxipnpDriverName(string instrName, bool strict) {
-            return DriverFinderUtils.PrefixForModelInfo(m_vxiPnpDriverList, instrName, strict);
+            return DriverFinderUtils.PrefixForModelInfo(VxipnpDriverNames, instrName, strict);
         }
 
         /* ***** The next 5 methods are for locating file-system components. ***** */
@@ -203,12 +203,12 @@ namespace Agilent.TMFramework.InternalUtils
                 driverName = instrName.ToLower();
             }
             if (driverName.Length > 0) {
-                string[] driverDlls = null;
+                string[] driverDlls = new string[0];
                 if (m_driverDlls.Length > 0) 
                 {
                     driverDlls = m_driverDlls;
                 }
-                else 
+                else if (Directory.Exists(VxipnpDriverBinDir))
                 {
                     driverDlls = m_driverDlls = Directory.GetFiles(VxipnpDriverBinDir);
                     // In name order, as Windows lists them, so the driver's own DLL comes before
@@ -326,6 +326,7 @@ namespace Agilent.TMFramework.InternalUtils
             if (vxiPnPKey != null) 
             {
                 vxipnpPath = (string)vxiPnPKey.GetValue(s_vxiPnpPathRegKeyName);
+                vxiPnPKey.Close();
                 if (vxipnpPath == null) 
                 {
                     vxipnpPath = string.Empty;

@@ -26,6 +26,18 @@ public class VxipnpTests
 		Assert.Equal(Path.Combine(TestPc.Vxipnp, "34401A"), finder.VxipnpDriverPath("34401A"));
 		Assert.Equal(Path.Combine(TestPc.Vxipnp, "bin", "hpe1441.dll"), finder.VxipnpDriverDllPath("hpe1441"));
 		Assert.Equal(string.Empty, finder.VxipnpDriverDllPath("ag34401"));
+
+		// Without a bin folder there is no DLL path to give.
+		string bin = Path.Combine(TestPc.Vxipnp, "bin");
+		Directory.Move(bin, bin + ".away");
+		try
+		{
+			Assert.Equal(string.Empty, new VxipnpDriverFinder().VxipnpDriverDllPath("hpe1441"));
+		}
+		finally
+		{
+			Directory.Move(bin + ".away", bin);
+		}
 	}
 
 	[Fact]
@@ -37,6 +49,7 @@ public class VxipnpTests
 		Assert.Equal("ag34401", finder.VxipnpDriverName("34401", false));
 		Assert.False(finder.DriverExists("34401A"));
 		Assert.True(finder.DriverExists("34401A", false));
+		Assert.True(new VxipnpDriverFinder(false).DriverExists("34401A", false));
 		Assert.Equal("ag34401", finder.VxipnpDriverForInstrument("Model 34401A"));
 		Assert.Equal("hpe1441", finder.VxipnpDriverForInstrument("HP1441"));
 		Assert.Equal(string.Empty, finder.VxipnpDriverForInstrument("HP1442B"));
